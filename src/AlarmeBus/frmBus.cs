@@ -157,7 +157,7 @@ namespace TaldaRex.AlarmeBus
 
         private void Enregistrer()
         {
-            HeureDuBus = dtHeure.Value;
+            HeureDuBus = DateTime.Today.Add(dtHeure.Value.TimeOfDay);
 
             Alerte1 = (int)nupDélai1.Value;
             Alerte2 = (int)nupDélai2.Value;

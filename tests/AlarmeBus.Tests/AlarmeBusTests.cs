@@ -124,8 +124,14 @@ namespace TaldaRex.AlarmeBus.Tests
 
                 bus = Étape(-1);
                 Assert.Equal("Le bus arrivera demain à " + bus.ToString("HH'h'mm") + ".", niBus.BalloonTipTitle);
-                Assert.Equal(bus.AddDays(1), ((DateTimePicker)frm.Controls["dtHeure"]).Value);
+                DateTimePicker dtHeure = (DateTimePicker)frm.Controls["dtHeure"];
+                Assert.Equal(bus.AddDays(1), dtHeure.Value);
                 Assert.True(Champ<Timer>(frm, "tmrBus").Enabled);
+
+                //Une heure plus tardive choisie ensuite vaut pour aujourd'hui.
+                dtHeure.Value = dtHeure.Value.AddMinutes(16);
+                frm.Démarrer();
+                Assert.Equal("Le bus arrive à " + bus.AddMinutes(16).ToString("HH'h'mm") + ".", niBus.BalloonTipTitle);
             }
             finally
             {
