@@ -219,7 +219,7 @@ namespace TaldaRex.AlarmeBus
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.Windows.Forms.Label lblHeureDuBus2;
+            System.Windows.Forms.Label lblHeureDuBus;
             System.Windows.Forms.Label lblDélai1;
             System.Windows.Forms.Label lblDélai2;
             System.Windows.Forms.Label lblMinutes1;
@@ -239,7 +239,7 @@ namespace TaldaRex.AlarmeBus
             this.cmdOK = new System.Windows.Forms.Button();
             this.cmdCancel = new System.Windows.Forms.Button();
             this.chkWindowsStart = new System.Windows.Forms.CheckBox();
-            lblHeureDuBus2 = new System.Windows.Forms.Label();
+            lblHeureDuBus = new System.Windows.Forms.Label();
             lblDélai1 = new System.Windows.Forms.Label();
             lblDélai2 = new System.Windows.Forms.Label();
             lblMinutes1 = new System.Windows.Forms.Label();
@@ -253,14 +253,14 @@ namespace TaldaRex.AlarmeBus
             ((System.ComponentModel.ISupportInitialize)(this.nupDélai2)).BeginInit();
             this.SuspendLayout();
             // 
-            // lblHeureDuBus2
+            // lblHeureDuBus
             // 
-            lblHeureDuBus2.AutoSize = true;
-            lblHeureDuBus2.Location = new System.Drawing.Point(8, 8);
-            lblHeureDuBus2.Name = "lblHeureDuBus";
-            lblHeureDuBus2.Size = new System.Drawing.Size(77, 13);
-            lblHeureDuBus2.TabIndex = 2;
-            lblHeureDuBus2.Text = "Heure du bus :";
+            lblHeureDuBus.AutoSize = true;
+            lblHeureDuBus.Location = new System.Drawing.Point(8, 8);
+            lblHeureDuBus.Name = "lblHeureDuBus";
+            lblHeureDuBus.Size = new System.Drawing.Size(77, 13);
+            lblHeureDuBus.TabIndex = 2;
+            lblHeureDuBus.Text = "Heure du bus :";
             // 
             // lblDélai1
             // 
@@ -423,7 +423,7 @@ namespace TaldaRex.AlarmeBus
             this.Controls.Add(this.nupDélai2);
             this.Controls.Add(lblMinutes1);
             this.Controls.Add(lblDélai2);
-            this.Controls.Add(lblHeureDuBus2);
+            this.Controls.Add(lblHeureDuBus);
             this.Controls.Add(this.dtHeure);
             this.Controls.Add(lblDélai1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
